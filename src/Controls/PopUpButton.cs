@@ -3,7 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Markup;
-using UnifiedUI.Helpers;
+using UnifiedUI.Utils.Helpers;
 
 namespace UnifiedUI.Controls
 {

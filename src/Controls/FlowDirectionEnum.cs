@@ -1,0 +1,10 @@
+namespace UnifiedUI.Controls
+{
+    /// <summary>
+    /// The direction of a FlowToggleButton's flow.
+    /// </summary>
+    public enum FlowDirectionEnum
+    {
+        LeftToRight
+    }
+}
