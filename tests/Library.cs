@@ -1,0 +1,81 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Resources;
+using System.Xml.Linq;
+using UnifiedUI.Theme.Palettes;
+using Xunit;
+
+namespace UnifiedUI.Tests
+{
+    /// <summary>
+    /// The built library and its XAML sources, read without creating a WPF object.
+    /// </summary>
+    internal static class Library
+    {
+        public static readonly XNamespace Wpf = "http://schemas.microsoft.com/winfx/2006/xaml/presentation";
+        public static readonly XNamespace X = "http://schemas.microsoft.com/winfx/2006/xaml";
+
+        private const string componentPrefix = "/UnifiedUI.Theme;component/";
+
+        public static Assembly Assembly => typeof(UnifiedUIBrushes).Assembly;
+
+        /// <summary>
+        /// The names in UnifiedUI.Theme.g.resources, where the compiled XAML pages (BAML) that a
+        /// pack path loads are kept.
+        /// </summary>
+        public static ISet<string> CompiledPages()
+        {
+            using var stream = Assembly.GetManifestResourceStream("UnifiedUI.Theme.g.resources");
+            Assert.NotNull(stream);
+            using var reader = new ResourceReader(stream);
+            var names = new HashSet<string>();
+            var entry = reader.GetEnumerator();
+            while (entry.MoveNext())
+            {
+                names.Add((string)entry.Key);
+            }
+            return names;
+        }
+
+        /// <summary>
+        /// "/UnifiedUI.Theme;component/Theme/X.xaml" gives "Theme/X.xaml".
+        /// </summary>
+        public static string ComponentPath(string packPath)
+        {
+            Assert.StartsWith(componentPrefix, packPath);
+            return packPath.Substring(componentPrefix.Length);
+        }
+
+        /// <summary>
+        /// The name under which a page of the library is compiled: "Theme/X.xaml" gives
+        /// "theme/x.baml".
+        /// </summary>
+        public static string BamlName(string componentPath)
+            => Path.ChangeExtension(componentPath, ".baml").ToLowerInvariant();
+
+        /// <summary>
+        /// A XAML file of src/, by its path under src/.
+        /// </summary>
+        public static XDocument Xaml(string componentPath)
+            => XDocument.Load(Path.Combine(SourceFolder(), componentPath));
+
+        public static string Key(XElement element) => (string)element.Attribute(X + "Key");
+
+        private static string SourceFolder()
+        {
+            for (var dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
+            {
+                var src = Path.Combine(dir.FullName, "src");
+                if (File.Exists(Path.Combine(src, "UnifiedUI.Theme.csproj")))
+                {
+                    return src;
+                }
+            }
+            throw new DirectoryNotFoundException("src/ not found above " + AppContext.BaseDirectory);
+        }
+    }
+}
