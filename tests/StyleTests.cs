@@ -1,0 +1,95 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Xml.Linq;
+using Xunit;
+
+namespace UnifiedUI.Tests
+{
+    public class StyleTests
+    {
+        /// <summary>
+        /// The resources that the controls look up, and the template parts that their code finds
+        /// by name. An implicit style's key is written "{x:Type Name}".
+        /// </summary>
+        [Theory]
+        [InlineData("Style.xaml", "ModalStyle", "PART_Title", "PART_WindowClose")]
+        [InlineData("Style.xaml", "{x:Type UUIMessageBox}", "PART_Title", "PART_WindowClose")]
+        [InlineData("Style.xaml", "{x:Type NotificationPopup}", "PART_PopupClose", "PART_Hyperlink")]
+        [InlineData("Style.xaml", "{x:Type Notification}", "PART_PopupClose", "PART_Hyperlink")]
+        [InlineData("Style.xaml", "status.help.img")]
+        [InlineData("Style.xaml", "status.danger.img")]
+        [InlineData("Style.xaml", "status.warning.img")]
+        [InlineData("Style.xaml", "status.info.img")]
+        public void ResourceIsDefinedAndItsTemplatesNameTheirParts(string file, string key, params string[] parts)
+        {
+            Assert.Contains(Library.BamlName(file), Library.CompiledPages());
+            var resources = Library.Xaml(file).Root.Elements().ToList();
+            var resource = Find(resources, key);
+            Assert.True(resource != null, key + " is not defined in " + file);
+
+            var templates = Templates(resources, resource).ToList();
+            Assert.True(parts.Length == 0 || templates.Count > 0, key + " has no template");
+            foreach (var template in templates)
+            {
+                var names = template.Descendants()
+                    .Select(e => (string)e.Attribute(Library.X + "Name") ?? (string)e.Attribute("Name"));
+                foreach (var part in parts)
+                {
+                    Assert.Contains(part, names);
+                }
+            }
+        }
+
+        private static XElement Find(List<XElement> resources, string key)
+            => resources.FirstOrDefault(r => Library.Key(r) == key
+                || (Library.Key(r) == null && TypeKey((string)r.Attribute("TargetType")) == key));
+
+        /// <summary>
+        /// "{x:Type controls:TimeBox}" and "controls:TimeBox" both give "{x:Type TimeBox}".
+        /// </summary>
+        private static string TypeKey(string targetType)
+        {
+            if (targetType == null)
+            {
+                return null;
+            }
+            var name = targetType.Replace("{x:Type ", "").TrimEnd('}');
+            return "{x:Type " + name.Substring(name.IndexOf(':') + 1) + "}";
+        }
+
+        private static string StaticKey(string reference)
+        {
+            const string prefix = "{StaticResource ";
+            var key = reference.Substring(prefix.Length, reference.Length - prefix.Length - 1);
+            return key.StartsWith("{x:Type ") ? TypeKey(key) : key;
+        }
+
+        /// <summary>
+        /// A ControlTemplate is its own template. A style's templates are those that its Template
+        /// setters give, its triggers' included, inline or by {StaticResource}; a style with none
+        /// has the templates of the style it is based on.
+        /// </summary>
+        private static IEnumerable<XElement> Templates(List<XElement> resources, XElement resource)
+        {
+            if (resource.Name == Library.Wpf + "ControlTemplate")
+            {
+                return new[] { resource };
+            }
+            if (resource.Name != Library.Wpf + "Style")
+            {
+                return Enumerable.Empty<XElement>();
+            }
+            var setters = resource.Descendants(Library.Wpf + "Setter")
+                .Where(s => (string)s.Attribute("Property") == "Template" && s.Attribute("TargetName") == null)
+                .ToList();
+            if (setters.Count == 0)
+            {
+                var basedOn = (string)resource.Attribute("BasedOn");
+                return basedOn == null ? Enumerable.Empty<XElement>() : Templates(resources, Find(resources, StaticKey(basedOn)));
+            }
+            return setters.SelectMany(s => s.Attribute("Value") is XAttribute value
+                ? Templates(resources, Find(resources, StaticKey(value.Value)))
+                : s.Descendants(Library.Wpf + "ControlTemplate").Take(1));
+        }
+    }
+}
