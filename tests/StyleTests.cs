@@ -20,6 +20,10 @@ namespace UnifiedUI.Tests
         [InlineData("Style.xaml", "status.danger.img")]
         [InlineData("Style.xaml", "status.warning.img")]
         [InlineData("Style.xaml", "status.info.img")]
+        [InlineData("Style.xaml", "{x:Type Slider}")]
+        [InlineData("Style.xaml", "EditableSliderStyle", "PART_Track", "valueTextbox")]
+        [InlineData("Style.xaml", "FineSliderStyle", "PART_Track", "TopTick", "TopTickNumberingCanvas",
+            "BottomTickNumberingCanvas", "PART_FloatingPanel", "PART_FloatingTextbox")]
         public void ResourceIsDefinedAndItsTemplatesNameTheirParts(string file, string key, params string[] parts)
         {
             Assert.Contains(Library.BamlName(file), Library.CompiledPages());

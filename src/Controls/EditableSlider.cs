@@ -88,9 +88,9 @@ namespace UnifiedUI.Controls
                 // Centres the box on the thumb, e.g. box 40 wide and thumb 20 wide give -20 + 10 =
                 // -10.
                 xDist = -textbox.ActualWidth / 2 + track.Thumb.ActualWidth / 2;
-                // Fraction of the usable track, e.g. Value 50 of 0..100 on a 200 track with a 20
-                // thumb gives 0.5 * 180 = 90, so the left margin is 80.
-                xPos = Value / (Maximum - Minimum) * (track.ActualWidth - track.Thumb.ActualWidth);
+                // Fraction of the usable track measured from Minimum, e.g. Value 50 of 0..100 on a
+                // 200 track with a 20 thumb gives 0.5 * 180 = 90, so the left margin is 80.
+                xPos = (Value - Minimum) / (Maximum - Minimum) * (track.ActualWidth - track.Thumb.ActualWidth);
 
                 textbox.Margin = new Thickness(xDist + xPos, 0, 0, 0);
             }
@@ -101,7 +101,7 @@ namespace UnifiedUI.Controls
                 // Vertical slider values grow upward, so the top margin starts at the bottom end
                 // and yPos is subtracted from it.
                 yDist = ActualHeight - textbox.ActualHeight / 2 - track.Thumb.ActualHeight / 2;
-                yPos = Value / (Maximum - Minimum) * (track.ActualHeight - track.Thumb.ActualHeight);
+                yPos = (Value - Minimum) / (Maximum - Minimum) * (track.ActualHeight - track.Thumb.ActualHeight);
 
                 textbox.Margin = new Thickness(0, yDist - yPos, 0, 0);
             }
