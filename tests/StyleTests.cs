@@ -24,6 +24,24 @@ namespace UnifiedUI.Tests
         [InlineData("Style.xaml", "EditableSliderStyle", "PART_Track", "valueTextbox")]
         [InlineData("Style.xaml", "FineSliderStyle", "PART_Track", "TopTick", "TopTickNumberingCanvas",
             "BottomTickNumberingCanvas", "PART_FloatingPanel", "PART_FloatingTextbox")]
+        [InlineData("Style.xaml", "TransparentButtonStyle")]
+        [InlineData("Style.xaml", "TransparentToggleButtonStyle")]
+        [InlineData("Style.xaml", "TransparentRepeatButton")]
+        [InlineData("Style.xaml", "TransparentSquareButtonStyle")]
+        [InlineData("Style.xaml", "TransparentSquareToggleButtonStyle")]
+        [InlineData("Style.xaml", "{x:Type ToggleButton}")]
+        [InlineData("Style.xaml", "PopUpButtonPopUpStyle")]
+        [InlineData("Style.xaml", "PopOverButtonToolTipStyle")]
+        [InlineData("Style.xaml", "FlowToggleButtonStyle")]
+        [InlineData("Style.xaml", "FlowToggleButtonFirstStyle")]
+        [InlineData("Style.xaml", "FlowToggleButtonLastStyle")]
+        [InlineData("Style.xaml", "chevron.down")]
+        [InlineData("Style.xaml", "chevron.up")]
+        [InlineData("Style.xaml", "chevron.left")]
+        [InlineData("Style.xaml", "chevron.right")]
+        [InlineData("Style.xaml", "action.play")]
+        [InlineData("Style.xaml", "action.browse")]
+        [InlineData("Themes/Generic.xaml", "{x:Type ButtonWithOptions}", "MainButton", "PART_DropDown")]
         public void ResourceIsDefinedAndItsTemplatesNameTheirParts(string file, string key, params string[] parts)
         {
             Assert.Contains(Library.BamlName(file), Library.CompiledPages());
