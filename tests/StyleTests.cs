@@ -42,6 +42,21 @@ namespace UnifiedUI.Tests
         [InlineData("Style.xaml", "action.play")]
         [InlineData("Style.xaml", "action.browse")]
         [InlineData("Themes/Generic.xaml", "{x:Type ButtonWithOptions}", "MainButton", "PART_DropDown")]
+        [InlineData("Style.xaml", "{x:Type TimeBox}", "PART_TextBox", "PART_IncreaseButton", "PART_DecreaseButton")]
+        [InlineData("Themes/Generic.xaml", "{x:Type SpinBox}", "PART_TextBox", "PART_IncreaseButton", "PART_DecreaseButton")]
+        [InlineData("Style.xaml", "{x:Type ActionTextBox}", "PART_Action")]
+        [InlineData("Style.xaml", "{x:Type CardControl}", "PART_ContextMenuButton", "PART_ToolButtonsPanel")]
+        [InlineData("Style.xaml", "DataGridStyle")]
+        [InlineData("Style.xaml", "DataGridRowHeaderStyle")]
+        [InlineData("Style.xaml", "DataGridRowStyle")]
+        [InlineData("Style.xaml", "DataGridCellStyle")]
+        [InlineData("Style.xaml", "DragIndicatorStyle")]
+        [InlineData("Style.xaml", "DropLocationIndicatorStyle")]
+        [InlineData("Style.xaml", "DataGridColumnHeaderStyle")]
+        [InlineData("Style.xaml", "RowValidationErrorTemplate")]
+        [InlineData("Style.xaml", "DataGridTextColumnEditElementStyle")]
+        [InlineData("Style.xaml", "DataGridCheckBoxColumnElementStyle")]
+        [InlineData("Style.xaml", "DataGridComboBoxColumnEditElementStyle")]
         public void ResourceIsDefinedAndItsTemplatesNameTheirParts(string file, string key, params string[] parts)
         {
             Assert.Contains(Library.BamlName(file), Library.CompiledPages());
