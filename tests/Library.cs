@@ -4,6 +4,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Reflection.Metadata;
+using System.Reflection.PortableExecutable;
 using System.Resources;
 using System.Xml.Linq;
 using UnifiedUI.Theme.Palettes;
@@ -64,6 +66,22 @@ namespace UnifiedUI.Tests
             => XDocument.Load(Path.Combine(SourceFolder(), componentPath));
 
         public static string Key(XElement element) => (string)element.Attribute(X + "Key");
+
+        /// <summary>
+        /// The names of the properties and methods that a type of the library declares, read from
+        /// the assembly's metadata: loading a WPF type needs WPF's assemblies, which are not here.
+        /// </summary>
+        public static ISet<string> DeclaredMembers(string fullName)
+        {
+            using var stream = File.OpenRead(Assembly.Location);
+            using var pe = new PEReader(stream);
+            var reader = pe.GetMetadataReader();
+            var type = reader.TypeDefinitions.Select(reader.GetTypeDefinition)
+                .Single(t => reader.GetString(t.Namespace) + "." + reader.GetString(t.Name) == fullName);
+            return type.GetProperties().Select(p => reader.GetString(reader.GetPropertyDefinition(p).Name))
+                .Concat(type.GetMethods().Select(m => reader.GetString(reader.GetMethodDefinition(m).Name)))
+                .ToHashSet();
+        }
 
         private static string SourceFolder()
         {
