@@ -72,15 +72,31 @@ namespace UnifiedUI.Tests
         /// the assembly's metadata: loading a WPF type needs WPF's assemblies, which are not here.
         /// </summary>
         public static ISet<string> DeclaredMembers(string fullName)
+            => ReadType(fullName, (reader, type) => type.GetProperties()
+                .Select(p => reader.GetString(reader.GetPropertyDefinition(p).Name))
+                .Concat(type.GetMethods().Select(m => reader.GetString(reader.GetMethodDefinition(m).Name)))
+                .ToHashSet());
+
+        /// <summary>
+        /// The value of an Int32 constant that a type of the library declares, read from the
+        /// assembly's metadata.
+        /// </summary>
+        public static int Int32Constant(string fullName, string field)
+            => ReadType(fullName, (reader, type) =>
+            {
+                var definition = type.GetFields().Select(reader.GetFieldDefinition)
+                    .Single(f => reader.GetString(f.Name) == field);
+                return reader.GetBlobReader(reader.GetConstant(definition.GetDefaultValue()).Value).ReadInt32();
+            });
+
+        private static T ReadType<T>(string fullName, Func<MetadataReader, TypeDefinition, T> read)
         {
             using var stream = File.OpenRead(Assembly.Location);
             using var pe = new PEReader(stream);
             var reader = pe.GetMetadataReader();
             var type = reader.TypeDefinitions.Select(reader.GetTypeDefinition)
                 .Single(t => reader.GetString(t.Namespace) + "." + reader.GetString(t.Name) == fullName);
-            return type.GetProperties().Select(p => reader.GetString(reader.GetPropertyDefinition(p).Name))
-                .Concat(type.GetMethods().Select(m => reader.GetString(reader.GetMethodDefinition(m).Name)))
-                .ToHashSet();
+            return read(reader, type);
         }
 
         private static string SourceFolder()

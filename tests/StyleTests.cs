@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Xml.Linq;
 using Xunit;
@@ -21,6 +22,7 @@ namespace UnifiedUI.Tests
         [InlineData("Style.xaml", "status.warning.img")]
         [InlineData("Style.xaml", "status.info.img")]
         [InlineData("Style.xaml", "{x:Type Slider}")]
+        [InlineData("Style.xaml", "{x:Type Label}")]
         [InlineData("Style.xaml", "EditableSliderStyle", "PART_Track", "valueTextbox")]
         [InlineData("Style.xaml", "FineSliderStyle", "PART_Track", "TopTick", "TopTickNumberingCanvas",
             "BottomTickNumberingCanvas", "PART_FloatingPanel", "PART_FloatingTextbox")]
@@ -75,6 +77,48 @@ namespace UnifiedUI.Tests
                     Assert.Contains(part, names);
                 }
             }
+        }
+
+        /// <summary>
+        /// NotificationPopup stacks its popups by its Height before it animates Height to
+        /// notificationPopUpHeight, so the style's Height must be that height.
+        /// </summary>
+        [Fact]
+        public void NotificationPopupStyleHasTheHeightItsCodeStacksBy()
+        {
+            var style = Find(Library.Xaml("Style.xaml").Root.Elements().ToList(), "{x:Type NotificationPopup}");
+            var height = Setters(style).Single(s => (string)s.Attribute("Property") == "Height");
+            Assert.Equal(Library.Int32Constant("UnifiedUI.Controls.NotificationPopup", "notificationPopUpHeight"),
+                Constant((string)height.Attribute("Value")));
+        }
+
+        /// <summary>
+        /// RangeSlider's range bar lies over its two vertical UUISliders, which take the implicit
+        /// Slider style: their thumbs can be dragged only where they are wider than the bar.
+        /// </summary>
+        [Fact]
+        public void VerticalSliderThumbIsWiderThanRangeSlidersRangeBar()
+        {
+            var rangeBar = Library.Xaml("Controls/RangeSlider.xaml").Descendants(Library.Wpf + "Thumb")
+                .Single(t => (string)t.Attribute(Library.X + "Name") == "ProgressBorder");
+            var template = Find(Library.Xaml("Style.xaml").Root.Elements().ToList(), "SliderTemplate");
+            var vertical = template.Descendants(Library.Wpf + "Trigger")
+                .Single(t => (string)t.Attribute("Property") == "Orientation" && (string)t.Attribute("Value") == "Vertical");
+            var width = Setters(vertical)
+                .Single(s => (string)s.Attribute("TargetName") == "Thumb" && (string)s.Attribute("Property") == "Width");
+            Assert.True(Constant((string)width.Attribute("Value")) > double.Parse((string)rangeBar.Attribute("Width"), CultureInfo.InvariantCulture));
+        }
+
+        private static IEnumerable<XElement> Setters(XElement parent) => parent.Elements(Library.Wpf + "Setter");
+
+        /// <summary>
+        /// "{DynamicResource Key}" gives the value of Key in the DarkYellow constants.
+        /// </summary>
+        private static double Constant(string reference)
+        {
+            var key = reference.Replace("{DynamicResource ", "").TrimEnd('}');
+            var constant = Library.Xaml("Theme/DarkYellowConstants.xaml").Root.Elements().Single(e => Library.Key(e) == key);
+            return double.Parse(constant.Value, CultureInfo.InvariantCulture);
         }
 
         private static XElement Find(List<XElement> resources, string key)
