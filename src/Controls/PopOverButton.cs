@@ -109,6 +109,9 @@ namespace UnifiedUI.Controls
             // Uses the implicit ToggleButton style, since this type has no style of its own.
             SetResourceReference(StyleProperty, typeof(ToggleButton));
 
+            // Created before the binding, which reads PopUp once: PopUp tells nobody of a change.
+            PopUp = new Popup();
+
             //Binding for keeping the PopUpButton checked while the PopUp is open
             Binding IsPopUpOpenBinding = new Binding("PopUp.IsOpen")
             {
@@ -118,8 +121,6 @@ namespace UnifiedUI.Controls
             SetBinding(ToggleButton.IsCheckedProperty, IsPopUpOpenBinding);
 
             //Popup settings
-            PopUp = new Popup();
-
             PopUp.Opened += PopUp_Opened;
             PopUp.Closed += PopUp_Closed;
         }
