@@ -252,6 +252,8 @@ namespace UnifiedUI.Controls
         {
             base.OnApplyTemplate();
             AttachToVisualTree();
+            // Values set before the template was applied changed while TextBox was still null.
+            UpdateCanIncreaseDecrease();
         }
 
         private void OnLoaded(object sender, RoutedEventArgs routedEventArgs)
