@@ -563,11 +563,11 @@ namespace UnifiedUI.Controls
             var step = e.Delta / defaultDelta;
             if (step >= 0)
             {
-                IncreaseRangeValue(-step);
+                DecreaseRangeValue(step);
             }
             else
             {
-                DecreaseRangeValue(step);
+                IncreaseRangeValue(-step);
             }
         }
         #endregion
