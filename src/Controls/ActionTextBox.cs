@@ -83,10 +83,9 @@ namespace UnifiedUI.Controls
 
         private void ActioButton_Click(object sender, RoutedEventArgs e)
         {
-            // Routes the button's own click args onward as this control's Click, so handlers see
-            // this control's event, not the button's.
-            e.RoutedEvent = ActionTextBox.ClickEvent;
-            RaiseEvent(e);
+            // Raises this control's Click in new args, so handlers see this control's event, not
+            // the button's, and the button's own click finishes its route unchanged.
+            RaiseEvent(new RoutedEventArgs(ActionTextBox.ClickEvent, e.OriginalSource));
         }
 
         private void ActionTextBox_Loaded(object sender, RoutedEventArgs e)

@@ -300,8 +300,7 @@ namespace UnifiedUI.Controls
         private void ButtonWithOptions_Click(object sender, RoutedEventArgs e)
         {
             // forward the click event from button to split button
-            e.RoutedEvent = ClickEvent;
-            RaiseEvent(e);
+            RaiseEvent(new RoutedEventArgs(ClickEvent, e.OriginalSource));
         }
 
         #endregion

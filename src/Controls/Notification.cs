@@ -173,11 +173,11 @@ namespace UnifiedUI.Controls
         }
         private void Hyperlink_Click(object sender, RoutedEventArgs e)
         {
-            // The hyperlink's own arguments are re-raised as this control's Click. Listeners on
-            // the notification therefore receive the link click, with the hyperlink still recorded
-            // as the original source.
-            e.RoutedEvent = ClickEvent;
-            RaiseEvent(e);
+            // The hyperlink's click is re-raised as this control's Click, in new arguments that
+            // leave the hyperlink's own to finish their route. Listeners on the notification
+            // therefore receive the link click, with the hyperlink still recorded as the original
+            // source.
+            RaiseEvent(new RoutedEventArgs(ClickEvent, e.OriginalSource));
         }
 
         public override void OnApplyTemplate()

@@ -241,9 +241,9 @@ namespace UnifiedUI.Controls
 		private void Hyperlink_Click(object sender, RoutedEventArgs e)
 		{
 			// A Hyperlink click is re-raised as this window's bubbling Click event, so callers can
-			// subscribe on the popup itself.
-			e.RoutedEvent = NotificationPopup.ClickEvent;
-			RaiseEvent(e);
+			// subscribe on the popup itself. New args leave the hyperlink's own click to finish its
+			// route.
+			RaiseEvent(new RoutedEventArgs(NotificationPopup.ClickEvent, e.OriginalSource));
 		}
 		public override void OnApplyTemplate()
 		{
