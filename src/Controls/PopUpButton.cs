@@ -185,6 +185,9 @@ namespace UnifiedUI.Controls
 
         private void PopUpButton_Checked(object sender, RoutedEventArgs e)
         {
+            // The previous wrapper gives up PopUpContent, which can have only one logical parent.
+            if (Popup.Child is UserControl previous)
+                previous.Content = null;
             // FindResource throws if PopUpButtonPopUpStyle is not reachable from this control's
             // resources.
             var usercontrol = new UserControl
@@ -199,6 +202,7 @@ namespace UnifiedUI.Controls
             Popup.Placement = (PlacementMode)PopUpPlacement;
             Popup.PlacementTarget = this;
             Popup.StaysOpen = PopUpStaysOpen;
+            Popup.Closed -= Popup_Closed;
             if (!PopUpStaysOpen)
             {
                 // Closing the pop-up by clicking outside it unchecks the button, which keeps
