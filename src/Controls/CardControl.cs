@@ -27,7 +27,7 @@ namespace UnifiedUI.Controls
         /// </summary>
         public static readonly DependencyProperty IsSelectedProperty = DependencyProperty.Register(nameof(IsSelected), typeof(bool), typeof(CardControl), new PropertyMetadata(false, SelectionChanged));
         public static readonly DependencyProperty ActionMenuProperty = DependencyProperty.Register(nameof(ActionMenu), typeof(ContextMenu), typeof(CardControl), new PropertyMetadata(null));
-        public static readonly DependencyProperty QuickActionsPanelProperty = DependencyProperty.Register(nameof(QuickActionsPanel), typeof(StackPanel), typeof(CardControl), new PropertyMetadata(null));
+        public static readonly DependencyProperty QuickActionsPanelProperty = DependencyProperty.Register(nameof(QuickActionsPanel), typeof(StackPanel), typeof(CardControl), new PropertyMetadata(null, QuickActionsPanelChanged));
         public static readonly DependencyProperty FooterProperty = DependencyProperty.Register(nameof(Footer), typeof(ContentControl), typeof(CardControl), new PropertyMetadata(null));
         public static readonly DependencyProperty VerticalFlowDirectionProperty = DependencyProperty.Register(nameof(VerticalFlowDirection), typeof(VerticalFlowDirectionEnum), typeof(CardControl), new PropertyMetadata(VerticalFlowDirectionEnum.TopToBottom));
         public static readonly DependencyProperty UpperCaseTitleProperty = DependencyProperty.Register(nameof(UpperCaseTitle), typeof(bool), typeof(CardControl), new PropertyMetadata(false));
@@ -140,6 +140,17 @@ namespace UnifiedUI.Controls
         }
 
         /// <summary>
+        /// A panel set after the template was applied, such as one that AddQuickAction* creates, is
+        /// put into the template slot at once.
+        /// </summary>
+        private static void QuickActionsPanelChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            var card = (CardControl)d;
+            if (card.Template?.FindName("PART_ToolButtonsPanel", card) is ContentControl toolsbutton)
+                toolsbutton.Content = e.NewValue;
+        }
+
+        /// <summary>
         /// Event handler for the Loaded event of the CardControl. Performs initialization logic.
         /// </summary>
         private void CardControl_Loaded(object sender, RoutedEventArgs e)
@@ -158,7 +169,8 @@ namespace UnifiedUI.Controls
             {
                 // Set the visibility of the InfoButton based on the presence of action menu items
                 InfoButton.Visibility = ActionMenu.Items.Count == 0 ? Visibility.Collapsed : Visibility.Visible;
-                // Attach event handler
+                // Attach event handler, once however often this runs
+                InfoButton.Click -= DropDown_Click;
                 InfoButton.Click += DropDown_Click;
             }
         }
@@ -170,20 +182,20 @@ namespace UnifiedUI.Controls
         {
             base.OnApplyTemplate();
             // Find the template parts in the control's template
-            InfoButton = Template.FindName("PART_ContextMenuButton", this) as ImageButton;
+            InfoButton = Template?.FindName("PART_ContextMenuButton", this) as ImageButton;
             // An empty menu is created so that AddMenuItem, RemoveActionMenuItem and
             // ClearActionMenu can use Items once the template has been applied. Before that,
-            // ActionMenu is null unless a caller set it.
+            // ActionMenu is null unless a caller set it or AddMenuItem created it.
             if (ActionMenu == null)
             {
                 ActionMenu = new ContextMenu();
             }
             UpdateInfoButton();
 
-            // The quick-action panel is only put into the template here. A panel assigned or
-            // created later is not displayed until OnApplyTemplate runs again, because the
-            // property has no change callback.
-            var toolsbutton = Template.FindName("PART_ToolButtonsPanel", this) as ContentControl;
+            // The quick-action panel is put into the template here. A panel assigned or created
+            // later is put there by QuickActionsPanelChanged, and its children are set up here
+            // when OnApplyTemplate runs again.
+            var toolsbutton = Template?.FindName("PART_ToolButtonsPanel", this) as ContentControl;
             if (toolsbutton != null && QuickActionsPanel != null)
             {
                 toolsbutton.Content = QuickActionsPanel;
@@ -231,7 +243,10 @@ namespace UnifiedUI.Controls
         public void AddMenuItem(MenuItem item)
         {
             // Duplicates are ignored. Re-running OnApplyTemplate refreshes the info button
-            // visibility and also reprocesses every quick-action child.
+            // visibility and also reprocesses every quick-action child. Before the template is
+            // applied, the menu is created here.
+            if (ActionMenu == null)
+                ActionMenu = new ContextMenu();
             if (!ActionMenu.Items.Contains(item))
             {
                 ActionMenu.Items.Add(item);
@@ -248,6 +263,8 @@ namespace UnifiedUI.Controls
             // This is the only spacing change made here. Style, size and text of the control are
             // left untouched.
             imageControl.Margin = QuickActionControlMargin;
+            // Left to right, like the children set up in OnApplyTemplate, so it is not mirrored.
+            imageControl.FlowDirection = FlowDirection.LeftToRight;
             // The panel is created lazily with the same orientation and flow as OnApplyTemplate
             // uses.
             if (QuickActionsPanel == null)
@@ -268,6 +285,7 @@ namespace UnifiedUI.Controls
             // the icon.
             imageButton.Size = ButtonSizeEnum.Small;
             imageButton.Margin = QuickActionControlMargin;
+            imageButton.FlowDirection = FlowDirection.LeftToRight;
             // With false, the caller's style is kept only until the next IsSelected change or
             // OnApplyTemplate, both of which apply the transparent style.
             if (transparencyMode)
@@ -290,6 +308,7 @@ namespace UnifiedUI.Controls
             imageToggleButton.Text = "";
             imageToggleButton.Size = ButtonSizeEnum.Small;
             imageToggleButton.Margin = QuickActionControlMargin;
+            imageToggleButton.FlowDirection = FlowDirection.LeftToRight;
             if (transparencyMode)
             {
                 imageToggleButton.Style = FindResource("TransparentSquareToggleButtonStyle") as Style;
@@ -308,8 +327,8 @@ namespace UnifiedUI.Controls
         /// </summary>
         public bool RemoveActionMenuItem(MenuItem item)
         {
-            // Returns false when the item is absent. This check needs ActionMenu to be non-null.
-            if (!ActionMenu.Items.Contains(item))
+            // Returns false when the item is absent, or when there is no menu yet.
+            if (ActionMenu == null || !ActionMenu.Items.Contains(item))
                 return false;
             // Any exception yields false instead of propagating. Items.Remove throws, for example,
             // while the menu is populated through ItemsSource.
@@ -330,9 +349,9 @@ namespace UnifiedUI.Controls
         /// </summary>
         public bool RemoveQuickActionImage(ContentControl imageControl)
         {
-            // Requires QuickActionsPanel to exist. The same precondition applies to the other
-            // quick-action remove methods and to ClearQuickActionsPanel.
-            if (!QuickActionsPanel.Children.Contains(imageControl))
+            // With no QuickActionsPanel there is nothing to remove. The same holds for the other
+            // quick-action remove methods and for ClearQuickActionsPanel.
+            if (QuickActionsPanel == null || !QuickActionsPanel.Children.Contains(imageControl))
                 return false;
             try
             {
@@ -349,7 +368,7 @@ namespace UnifiedUI.Controls
         /// </summary>
         public bool RemoveQuickActionButton(ImageButton imageButton)
         {
-            if (!QuickActionsPanel.Children.Contains(imageButton))
+            if (QuickActionsPanel == null || !QuickActionsPanel.Children.Contains(imageButton))
                 return false;
             try
             {
@@ -366,7 +385,7 @@ namespace UnifiedUI.Controls
         /// </summary>
         public bool RemoveQuickActionToggleButton(ImageToggleButton imageToggleButton)
         {
-            if (!QuickActionsPanel.Children.Contains(imageToggleButton))
+            if (QuickActionsPanel == null || !QuickActionsPanel.Children.Contains(imageToggleButton))
                 return false;
             try
             {
@@ -383,7 +402,7 @@ namespace UnifiedUI.Controls
         /// </summary>
         public void ClearActionMenu()
         {
-            ActionMenu.Items.Clear();
+            ActionMenu?.Items.Clear();
             // Re-applying the template hides the info button now that the menu is empty.
             OnApplyTemplate();
         }
@@ -393,7 +412,7 @@ namespace UnifiedUI.Controls
         public void ClearQuickActionsPanel()
         {
             // The now empty panel stays in the template slot. Later additions reuse it.
-            QuickActionsPanel.Children.Clear();
+            QuickActionsPanel?.Children.Clear();
         }
     }
 }
