@@ -188,12 +188,14 @@ namespace UnifiedUI.Controls
         private void TextBox_LostKeyboardFocus(object sender, KeyboardFocusChangedEventArgs e)
         {
             DateTime value;
-            // NoCurrentDateDefault leaves the date part at its default when only a time is typed.
-            // Text that does not parse is dropped, and the reformat below puts back the last good
-            // value.
+            // NoCurrentDateDefault leaves the date part at its default when only a time is typed,
+            // so the typed time replaces only the parts that the text shows: Value keeps its date,
+            // and its seconds too in the short format. Text that does not parse is dropped, and the
+            // reformat below puts back the last good value.
             if (DateTime.TryParse(((TextBox)sender).Text, Culture, System.Globalization.DateTimeStyles.NoCurrentDateDefault, out value))
             {
-                Value = value;
+                var hidden = Value.TimeOfDay.Ticks % (Format == TimeBoxFormat.Long ? TimeSpan.TicksPerSecond : TimeSpan.TicksPerMinute);
+                Value = Value.Date + value.TimeOfDay + TimeSpan.FromTicks(hidden);
             }
 
             FormatValue();
