@@ -160,17 +160,24 @@ namespace UnifiedUI.Controls
             if (textbox != null)
             {
                 UpdateTextboxPosition();
-                // Only Enter and loss of focus commit the typed text.
+                // Only Enter and loss of focus commit the typed text. Each handler is removed
+                // first, so a control loaded again keeps one of each.
+                textbox.KeyUp -= Textbox_ValidateChanges;
                 textbox.KeyUp += Textbox_ValidateChanges;
+                textbox.LostFocus -= Textbox_ValidateChanges;
                 textbox.LostFocus += Textbox_ValidateChanges;
             }
 
-            ValueChanged += (s, ev) =>
-            {
-                UpdateTextboxPosition();
-            };
+            ValueChanged -= FineSlider_ValueChanged;
+            ValueChanged += FineSlider_ValueChanged;
 
+            SizeChanged -= FineSlider_SizeChanged;
             SizeChanged += FineSlider_SizeChanged;
+        }
+
+        private void FineSlider_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
+        {
+            UpdateTextboxPosition();
         }
 
         private void Textbox_ValidateChanges(object sender, EventArgs e)
@@ -183,8 +190,13 @@ namespace UnifiedUI.Controls
             if (e is KeyEventArgs && !Key.Return.Equals(((KeyEventArgs)e).Key))
                 return;
 
+            // Text that is not a number leaves Value as it was, and the box shows it again.
+            if (!double.TryParse(textbox.Text, out double result))
+            {
+                RefreshTextboxValue();
+            }
             // An out-of-range number is passed to OnThumbValueRequest and Value is left as it was.
-            if (double.TryParse(textbox.Text, out double result) && (result < Minimum || result > Maximum))
+            else if (result < Minimum || result > Maximum)
             {
                 OnThumbValueRequest?.Invoke(this, result);
             }
@@ -293,7 +305,7 @@ namespace UnifiedUI.Controls
 
         private void RefreshTextboxValue()
         {
-            var oldVal = Value.ToString(StringFormat);
+            var oldVal = textbox?.Text;
             var newVal = Value.ToString(StringFormat);
 
             // The event fires only when the box text differs from the formatted value, such as
