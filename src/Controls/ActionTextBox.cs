@@ -94,6 +94,12 @@ namespace UnifiedUI.Controls
             // that key cannot be found.
             if (Action == null)
                 Action = (ControlTemplate)FindResource("action.browse");
+            // Unloaded released the button's click, so each load attaches it again, once.
+            if (actioButton != null)
+            {
+                actioButton.Click -= ActioButton_Click;
+                actioButton.Click += ActioButton_Click;
+            }
         }
 
         private ImageButton actioButton;
