@@ -1,6 +1,7 @@
 using System.Windows.Controls;
 using System.Windows;
 using System;
+using System.Windows.Data;
 using System.Windows.Media.Animation;
 using System.Collections.Specialized;
 
@@ -31,9 +32,8 @@ namespace UnifiedUI.Controls
         public NotificationPanel() : base()
         {
             DummyNotification = new Label();
-            // The text is copied once, with the default value at construction. Later changes to
-            // NoNotificationMessage do not reach the label.
-            DummyNotification.Content = NoNotificationMessage;
+            // The text follows NoNotificationMessage, including changes made after construction.
+            DummyNotification.SetBinding(ContentControl.ContentProperty, new Binding(nameof(NoNotificationMessage)) { Source = this });
             Items.Add(DummyNotification);
         }
 
