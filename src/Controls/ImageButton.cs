@@ -57,6 +57,13 @@ namespace UnifiedUI.Controls
         {
             base.OnApplyTemplate();
 
+            // Small keeps the button's own style; the other sizes take their named style.
+            if (Size == ButtonSizeEnum.Square)
+                Style = (Style)FindResource(ImageButton_SquareStyle);
+            else if (Size == ButtonSizeEnum.LargeSquare)
+                Style = (Style)FindResource(ImageButton_LargeSquareStyle);
+            else if (Size == ButtonSizeEnum.Large)
+                Style = (Style)FindResource(ImageButton_LargeStyle);
 
             // A new image host on each rebuild. It is pinned LeftToRight so the icon is not
             // mirrored when the button is right-to-left.

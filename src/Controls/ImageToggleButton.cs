@@ -83,6 +83,14 @@ namespace UnifiedUI.Controls
         {
             base.OnApplyTemplate();
 
+            // Small keeps the button's own style; the other sizes take their named style.
+            if (Size == ButtonSizeEnum.Square)
+                Style = (Style)FindResource(ImageToggleButton_SquareStyle);
+            else if (Size == ButtonSizeEnum.LargeSquare)
+                Style = (Style)FindResource(ImageToggleButton_LargeSquareStyle);
+            else if (Size == ButtonSizeEnum.Large)
+                Style = (Style)FindResource(ImageToggleButton_LargeStyle);
+
             // FlowDirection is forced to left-to-right so the icon is not mirrored in
             // right-to-left layouts. The negative margin lets the icon extend 5 px past its cell
             // on each side.
