@@ -324,7 +324,10 @@ namespace UnifiedUI.Controls
             // Runs on Loaded because the named parts and the layout must exist before the columns
             // and the fine slider bounds can be adjusted.
             RefreshMinRangeAvailability();
+            // Removed first, so a control loaded again handles each request and change once.
+            FineSlider.OnThumbValueRequest -= FineSlider_OnThumbValueRequest;
             FineSlider.OnThumbValueRequest += new FineSlider.ThumbValueRequestEventHandler(FineSlider_OnThumbValueRequest);
+            FineSlider.ValueTextChanged -= this.FineSlider_ValueTextChanged;
             FineSlider.ValueTextChanged += this.FineSlider_ValueTextChanged;
         }
 

@@ -69,15 +69,19 @@ namespace UnifiedUI.Controls
 
                 textbox.SetBinding(TextBox.TextProperty, myBinding);
 
-                ValueChanged += (s, e) =>
-                {
-                    UpdateTextboxPosition();
-                };
+                // Removed first, so another load or StringFormat change keeps one handler.
+                ValueChanged -= EditableSlider_ValueChanged;
+                ValueChanged += EditableSlider_ValueChanged;
 
                 // One-shot handler: the box has no measured width at first, so the position is
                 // recomputed once its size is known.
                 textbox.SizeChanged += Textbox_SizeChanged;
             }
+        }
+
+        private void EditableSlider_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
+        {
+            UpdateTextboxPosition();
         }
 
         private void UpdateTextboxPosition()
