@@ -152,7 +152,7 @@ namespace UnifiedUI.Controls
 		private void NotificationPopup_Loaded(object sender, System.Windows.RoutedEventArgs e)
 		{
 			Left = displayArea.Right - Width - Margin.Right - HorizontalOffset;
-			Top = displayArea.Bottom - Height - Margin.Right - HorizontalOffset;
+			Top = displayArea.Bottom - Height - Margin.Bottom - VerticalOffset;
 
 			Opacity = 0;
 			// Height starts at 0 and OnApplyTemplate grows it to notificationPopUpHeight, so the
@@ -203,6 +203,7 @@ namespace UnifiedUI.Controls
 		}
 		private void CloseButton_Click(object sender, RoutedEventArgs e)
 		{
+			autoCloseTimer.Stop();
 			autoCloseTimer.Tick -= TimerTick;
 			Close();
 		}
