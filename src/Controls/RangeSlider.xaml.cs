@@ -469,8 +469,8 @@ namespace UnifiedUI.Controls
 
                     string tickLabel = p.ToString(StringFormat);
                     Label tickLabelUI = new Label { Content = tickLabel, Height = labelHeight, Width = labelWidth };
-                    SetResourceReference(Label.FontSizeProperty, "SmallFontSize");
-                    SetResourceReference(Label.FontFamilyProperty, "BaseFontFamily");
+                    tickLabelUI.SetResourceReference(Label.FontSizeProperty, "SmallFontSize");
+                    tickLabelUI.SetResourceReference(Label.FontFamilyProperty, "BaseFontFamily");
 
                     // Example: value 50 on a 200 px canvas spanning 0 to 100 gives 100 - 10 = 90,
                     // centring the 20 px label on its tick.
