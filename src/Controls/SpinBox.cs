@@ -169,9 +169,11 @@ namespace UnifiedUI.Controls
             if (TextBox != null)
             {
                 // The step is allowed only if a full step fits: with Value 99.5, SingleStep 1 and
-                // Maximum 99.99, up is disabled.
-                CanIncreaseValue = (this.Value + this.SingleStep) <= this.Maximum;
-                CanDecreaseValue = (this.Value - this.SingleStep) >= this.Minimum;
+                // Maximum 99.99, up is disabled. The bounds are widened by half of the last shown
+                // digit, so that 0.2 + 0.1 = 0.30000000000000004 still reaches a Maximum of 0.3.
+                var tolerance = Math.Pow(10, -Decimals) / 2;
+                CanIncreaseValue = (this.Value + this.SingleStep) <= this.Maximum + tolerance;
+                CanDecreaseValue = (this.Value - this.SingleStep) >= this.Minimum - tolerance;
             }
         }
 
