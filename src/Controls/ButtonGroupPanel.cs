@@ -133,10 +133,14 @@ namespace UnifiedUI.Controls
 
             // The loop walks backwards so that inserting at i does not shift the indices still to
             // be visited. A separator is added between two adjacent non-separators only when the
-            // earlier one is visible; existing separators prevent duplicates when the pass reruns.
+            // earlier one is visible and a visible item follows; existing separators prevent
+            // duplicates when the pass reruns.
+            bool visibleFollows = false;
             for(int i= Items.Count-1;i>=1;i--)
             {
-                if(!(Items[i-1] is Separator) && !(Items[i] is Separator))
+                if (!(Items[i] is Separator) && ((FrameworkElement)Items[i]).Visibility == Visibility.Visible)
+                    visibleFollows = true;
+                if(!(Items[i-1] is Separator) && !(Items[i] is Separator) && visibleFollows)
                 {
                     // This cast, like those below, requires every item to be a FrameworkElement,
                     // or an InvalidCastException is thrown.
