@@ -205,36 +205,36 @@ namespace UnifiedUI.Controls
                         // own style.
                         if (item is ImageButton)
                         {
-                            ((FrameworkElement)item).Margin = new Thickness(2);
+                            ((FrameworkElement)item).Margin = buttonMargin;
                             ((FrameworkElement)item).Style = ((Style)this.FindResource("TransparentButtonStyle"));
                         }
                         else
                         if (item is ImageToggleButton)
                         {
-                            ((FrameworkElement)item).Margin = new Thickness(2);
+                            ((FrameworkElement)item).Margin = buttonMargin;
                             ((FrameworkElement)item).Style = ((Style)this.FindResource("TransparentToggleButtonStyle"));
                         }
                         else
                         if (item is FlowToggleButton)
                         {
-                            ((FrameworkElement)item).Margin = new Thickness(2);
+                            ((FrameworkElement)item).Margin = buttonMargin;
                         }
                         else
                         if (item is RepeatButton)
                         {
-                            ((FrameworkElement)item).Margin = new Thickness(2);
+                            ((FrameworkElement)item).Margin = buttonMargin;
                             ((FrameworkElement)item).Style = ((Style)this.FindResource("TransparentRepeatButton"));
                         }
                         else
                         if (item is ToggleButton)
                         {
-                            ((FrameworkElement)item).Margin = new Thickness(2);
+                            ((FrameworkElement)item).Margin = buttonMargin;
                             ((FrameworkElement)item).Style = ((Style)this.FindResource("TransparentToggleButtonStyle"));
                         }
                         else
                         if(item is Button)
                         {
-                            ((FrameworkElement)item).Margin = new Thickness(2);
+                            ((FrameworkElement)item).Margin = buttonMargin;
                             ((FrameworkElement)item).Style = ((Style)this.FindResource("TransparentButtonStyle"));
                         }
                     }
