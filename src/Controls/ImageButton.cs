@@ -108,7 +108,7 @@ namespace UnifiedUI.Controls
                 // Image column at least 24 wide and gap at least 10; the star column takes the
                 // rest, so long text is trimmed with an ellipsis.
                 ColumnDefinition gridCol1 = new ColumnDefinition() { Width = new GridLength(1, GridUnitType.Auto), MinWidth = 24 };
-                ColumnDefinition gridCol2 = new ColumnDefinition() { Width = new GridLength(1, GridUnitType.Auto), MinWidth = 10 };
+                ColumnDefinition gridCol2 = new ColumnDefinition() { Width = new GridLength(1, GridUnitType.Auto), MinWidth = horizontalMargin };
                 ColumnDefinition gridCol3 = new ColumnDefinition() { Width = new GridLength(1, GridUnitType.Star) };
 
                 grid.ColumnDefinitions.Add(gridCol1);

@@ -18,7 +18,8 @@ namespace UnifiedUI.Controls
         private const string ImageToggleButton_LargeStyle = "LargeToggleButtonStyle";
 
         /// <summary>
-        /// Used as both width and height of the marker square, not as a margin.
+        /// The gap between the icon and the text, also used as both width and height of the
+        /// marker square.
         /// </summary>
         private const int horizontalMargin = 10;
 
@@ -157,7 +158,7 @@ namespace UnifiedUI.Controls
             ColumnDefinition col2 = new ColumnDefinition
             {
                 Width = new GridLength(1, GridUnitType.Auto),
-                MinWidth = 10
+                MinWidth = horizontalMargin
             };
 
             ColumnDefinition col3 = new ColumnDefinition
