@@ -337,7 +337,7 @@ namespace UnifiedUI.Controls
                 // E.g. 0..10 with frequency 3 gives ceil(10 / 3) + 1 = 5. The loop runs val 5 down
                 // to 0, giving 10, 10, 9, 6, 3 and 0, and the repeated 10 is dropped below.
                 var numberCount = (int)Math.Ceiling((Maximum - Minimum) / UpTickBarFrequency) + 1;
-                double? yPrev = null;
+                double? previousPosition = null;
                 double? prevValue = null;
 
                 for (double val = numberCount; val >= 0; val--)
@@ -346,7 +346,7 @@ namespace UnifiedUI.Controls
 
                     if (val < numberCount - 1)
                     {
-                        number = TickBarOffsetReverted ? Convert.ToDouble(Minimum + UpTickBarFrequency * val) : Convert.ToDouble(Maximum - UpTickBarFrequency * val);
+                        number = TickBarOffsetReverted ? Minimum + UpTickBarFrequency * val : Maximum - UpTickBarFrequency * val;
                     }
                     else
                     {
@@ -354,7 +354,7 @@ namespace UnifiedUI.Controls
                         // step and are clamped into range below.
                         if (Maximum % UpTickBarFrequency == 0)
                         {
-                            number = TickBarOffsetReverted ? Convert.ToDouble(Minimum + UpTickBarFrequency * val) : Convert.ToDouble(Maximum - UpTickBarFrequency * val);
+                            number = TickBarOffsetReverted ? Minimum + UpTickBarFrequency * val : Maximum - UpTickBarFrequency * val;
                         }
                         else
                         {
@@ -376,7 +376,7 @@ namespace UnifiedUI.Controls
 
                     // Compares formatted text so values that round to the same label under
                     // StringFormat are not repeated.
-                    bool compareved = prevValue != null && ((double)prevValue).ToString(StringFormat).Equals(((double)number).ToString(StringFormat));
+                    bool repeatsPreviousLabel = prevValue != null && ((double)prevValue).ToString(StringFormat).Equals(number.ToString(StringFormat));
 
                     if (Orientation == Orientation.Vertical)
                     {
@@ -387,11 +387,11 @@ namespace UnifiedUI.Controls
                         // The first label is always kept. Later ones need more than one label
                         // height of gap and different text, so the labels met first win when the
                         // canvas is crowded.
-                        if (yPrev == null || Math.Abs((double)yPrev - yPos) > labelHeight && !compareved)
+                        if (previousPosition == null || Math.Abs((double)previousPosition - yPos) > labelHeight && !repeatsPreviousLabel)
                         {
                             Canvas.SetLeft(label, 0);
                             Canvas.SetTop(label, yPos);
-                            yPrev = yPos;
+                            previousPosition = yPos;
                             prevValue = number;
                             topTickNumberingCanvas.Children.Add(label);
                         }
@@ -403,12 +403,11 @@ namespace UnifiedUI.Controls
                         label.VerticalContentAlignment = VerticalAlignment.Top;
                         double xPos = (number - Minimum) * topTickNumberingCanvas.ActualWidth / (Maximum - Minimum) - label.Width / 2;
 
-                        // yPrev holds the last kept x position here.
-                        if (yPrev == null || Math.Abs((double)yPrev - xPos) > labelWidth && !compareved)
+                        if (previousPosition == null || Math.Abs((double)previousPosition - xPos) > labelWidth && !repeatsPreviousLabel)
                         {
                             Canvas.SetTop(label, 0);
                             Canvas.SetLeft(label, xPos);
-                            yPrev = xPos;
+                            previousPosition = xPos;
                             prevValue = number;
                             topTickNumberingCanvas.Children.Add(label);
                         }
