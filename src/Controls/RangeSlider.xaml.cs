@@ -179,7 +179,7 @@ namespace UnifiedUI.Controls
 
         public static readonly DependencyProperty LowerValueProperty =
             DependencyProperty.Register("LowerValue", typeof(double), typeof(RangeSlider),
-                                        new UIPropertyMetadata((double)(0), PropertyChanged));
+                                        new UIPropertyMetadata(0.0, PropertyChanged));
 
         /// <summary>
         /// The getter clamps as well, because bindings and XAML write through SetValue and bypass
@@ -200,7 +200,7 @@ namespace UnifiedUI.Controls
 
         public static readonly DependencyProperty UpperValueProperty =
             DependencyProperty.Register("UpperValue", typeof(double), typeof(RangeSlider),
-                                        new UIPropertyMetadata((double)(10), PropertyChanged));
+                                        new UIPropertyMetadata(10.0, PropertyChanged));
 
         public double UpperValue
         {
@@ -256,7 +256,7 @@ namespace UnifiedUI.Controls
         }
 
         public bool IsSliding
-        { get { return Convert.ToBoolean(refreshIsLocked || draggingRangeThumb); } }
+        { get { return refreshIsLocked || draggingRangeThumb; } }
 
         /// <summary>
         /// On an invalid setup both thumbs are reset to the bottom, MinRange apart; otherwise each
@@ -450,31 +450,31 @@ namespace UnifiedUI.Controls
                 double? top = null;
                 for (double tick = numberOfTicks; tick >= 0; tick--)
                 {
-                    double p = 0;
+                    double number = 0;
                     if (tick < numberOfTicks - 1)
                     {
-                        p = (TickBarNumberingOffsetReverted) ? Convert.ToDouble(Minimum + RangeTickBarFrequency * tick) : Convert.ToDouble(Maximum - RangeTickBarFrequency * tick);
+                        number = (TickBarNumberingOffsetReverted) ? Minimum + RangeTickBarFrequency * tick : Maximum - RangeTickBarFrequency * tick;
                     }
                     else if (Maximum % RangeTickBarFrequency == 0)
                     {
-                        p = (TickBarNumberingOffsetReverted) ? Convert.ToDouble(Minimum + RangeTickBarFrequency * tick) : Convert.ToDouble(Maximum - RangeTickBarFrequency * tick);
+                        number = (TickBarNumberingOffsetReverted) ? Minimum + RangeTickBarFrequency * tick : Maximum - RangeTickBarFrequency * tick;
                     }
                     else
                     {
-                        p = (TickBarNumberingOffsetReverted) ? Maximum : Minimum;
+                        number = (TickBarNumberingOffsetReverted) ? Maximum : Minimum;
                     }
 
-                    p = p >= Maximum ? Maximum : p;
-                    p = p <= Minimum ? Minimum : p;
+                    number = number >= Maximum ? Maximum : number;
+                    number = number <= Minimum ? Minimum : number;
 
-                    string tickLabel = p.ToString(StringFormat);
+                    string tickLabel = number.ToString(StringFormat);
                     Label tickLabelUI = new Label { Content = tickLabel, Height = labelHeight, Width = labelWidth };
                     tickLabelUI.SetResourceReference(Label.FontSizeProperty, "SmallFontSize");
                     tickLabelUI.SetResourceReference(Label.FontFamilyProperty, "BaseFontFamily");
 
                     // Example: value 50 on a 200 px canvas spanning 0 to 100 gives 100 - 10 = 90,
                     // centring the 20 px label on its tick.
-                    var labelTop = (p - Minimum) * topTickNumberingCanvas.ActualHeight / (Maximum - Minimum) - tickLabelUI.Height / 2d;
+                    var labelTop = (number - Minimum) * topTickNumberingCanvas.ActualHeight / (Maximum - Minimum) - tickLabelUI.Height / 2d;
 
                     if (top == null || Math.Abs((double)top - labelTop) > labelHeight/2)
                     {
@@ -500,9 +500,9 @@ namespace UnifiedUI.Controls
         {
             if (UpperSlider.Value + step >= Maximum)
             {
-                var lastDiff = UpperSlider.Value;
+                var lastValue = UpperSlider.Value;
                 UpperSlider.Value = Maximum;
-                var diff = Maximum - lastDiff;
+                var diff = Maximum - lastValue;
                 LowerSlider.Value += diff;
             }
             else
@@ -519,9 +519,9 @@ namespace UnifiedUI.Controls
         {
             if (LowerSlider.Value - step <= Minimum)
             {
-                var lastDiff = LowerSlider.Value;
+                var lastValue = LowerSlider.Value;
                 LowerSlider.Value = Minimum;
-                var diff = Minimum - lastDiff;
+                var diff = Minimum - lastValue;
                 UpperSlider.Value += diff;
             }
             else
