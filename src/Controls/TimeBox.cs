@@ -169,7 +169,6 @@ namespace UnifiedUI.Controls
         /// </summary>
         private static void OnValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            var spinBox = d as TimeBox;
             var timeBox = d as TimeBox;
             if (!(d is TimeBox))
             {
@@ -180,9 +179,9 @@ namespace UnifiedUI.Controls
                 timeBox.FormatValue();
             }
 
-            if (spinBox == null) return;
+            if (timeBox == null) return;
 
-            spinBox.UpdateCanIncreaseDecrease();
+            timeBox.UpdateCanIncreaseDecrease();
         }
 
         private void TextBox_LostKeyboardFocus(object sender, KeyboardFocusChangedEventArgs e)
@@ -234,7 +233,7 @@ namespace UnifiedUI.Controls
             string text = textBox.Text;
             // Drops anything after the first space, then splits on the first character of the
             // culture's time separator.
-            string[] splitString = text.Split(Convert.ToChar(' '))[0].Split(format.TimeSeparator.ToCharArray()[0]);
+            string[] splitString = text.Split(' ')[0].Split(format.TimeSeparator.ToCharArray()[0]);
             // Text without a separator leaves the editing flags as they were.
             if (splitString.Length >= 2)
             {
