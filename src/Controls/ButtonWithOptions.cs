@@ -166,66 +166,66 @@ namespace UnifiedUI.Controls
 
         private static void OnIsContextMenuOpenChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            var ButtonWithOptions = (ButtonWithOptions)d;
+            var buttonWithOptions = (ButtonWithOptions)d;
 
-            ButtonWithOptions.EnsureContextMenuIsValid();
+            buttonWithOptions.EnsureContextMenuIsValid();
 
             // With no items the menu is never opened, so setting IsContextMenuOpen to true leaves
             // the menu closed.
-            if (!ButtonWithOptions.ContextMenu.HasItems)
+            if (!buttonWithOptions.ContextMenu.HasItems)
                 return;
 
             var newValue = (bool)e.NewValue;
             // Comparing with ContextMenu.IsOpen avoids resetting the menu when the change came
             // from its own Opened or Closed event.
-            if (newValue == true && !ButtonWithOptions.ContextMenu.IsOpen)
+            if (newValue == true && !buttonWithOptions.ContextMenu.IsOpen)
             {
-                ButtonWithOptions.ContextMenu.IsOpen = true;
+                buttonWithOptions.ContextMenu.IsOpen = true;
             }
-            else if (newValue == false && ButtonWithOptions.ContextMenu.IsOpen)
+            else if (newValue == false && buttonWithOptions.ContextMenu.IsOpen)
             {
-                ButtonWithOptions.ContextMenu.IsOpen = false;
+                buttonWithOptions.ContextMenu.IsOpen = false;
             }
         }
 
         private static void OnPlacementChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            if (!(d is ButtonWithOptions ButtonWithOptions))
+            if (!(d is ButtonWithOptions buttonWithOptions))
                 return;
 
-            ButtonWithOptions.EnsureContextMenuIsValid();
+            buttonWithOptions.EnsureContextMenuIsValid();
 
-            ButtonWithOptions.ContextMenu.Placement = (System.Windows.Controls.Primitives.PlacementMode)e.NewValue;
+            buttonWithOptions.ContextMenu.Placement = (System.Windows.Controls.Primitives.PlacementMode)e.NewValue;
         }
 
         private static void OnPlacementRectangleChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            if (!(d is ButtonWithOptions ButtonWithOptions))
+            if (!(d is ButtonWithOptions buttonWithOptions))
                 return;
 
-            ButtonWithOptions.EnsureContextMenuIsValid();
+            buttonWithOptions.EnsureContextMenuIsValid();
 
-            ButtonWithOptions.ContextMenu.PlacementRectangle = (Rect)e.NewValue;
+            buttonWithOptions.ContextMenu.PlacementRectangle = (Rect)e.NewValue;
         }
 
         private static void OnHorizontalOffsetChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            if (!(d is ButtonWithOptions ButtonWithOptions))
+            if (!(d is ButtonWithOptions buttonWithOptions))
                 return;
 
-            ButtonWithOptions.EnsureContextMenuIsValid();
+            buttonWithOptions.EnsureContextMenuIsValid();
 
-            ButtonWithOptions.ContextMenu.HorizontalOffset = (double)e.NewValue;
+            buttonWithOptions.ContextMenu.HorizontalOffset = (double)e.NewValue;
         }
 
         private static void OnVerticalOffsetChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            if (!(d is ButtonWithOptions ButtonWithOptions))
+            if (!(d is ButtonWithOptions buttonWithOptions))
                 return;
 
-            ButtonWithOptions.EnsureContextMenuIsValid();
+            buttonWithOptions.EnsureContextMenuIsValid();
 
-            ButtonWithOptions.ContextMenu.VerticalOffset = (double)e.NewValue;
+            buttonWithOptions.ContextMenu.VerticalOffset = (double)e.NewValue;
         }
 
         /// <summary>
@@ -328,10 +328,10 @@ namespace UnifiedUI.Controls
                 pressedBinding.Mode = BindingMode.OneWay;
                 SetBinding(IsDropDownButtonPressedProperty, pressedBinding);
 
-                var messOverBinding = new Binding("IsMouseOver");
-                messOverBinding.Source = dropDown;
-                messOverBinding.Mode = BindingMode.OneWay;
-                SetBinding(IsDropDownButtonMouseOverProperty, messOverBinding);
+                var mouseOverBinding = new Binding("IsMouseOver");
+                mouseOverBinding.Source = dropDown;
+                mouseOverBinding.Mode = BindingMode.OneWay;
+                SetBinding(IsDropDownButtonMouseOverProperty, mouseOverBinding);
             }
 
             if(Template.FindName("MainButton", this) is ButtonBase mainButton)
