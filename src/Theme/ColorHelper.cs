@@ -164,14 +164,14 @@ namespace UnifiedUI.Theme
             var black = System.Drawing.Color.FromArgb(49, 49, 49);
             var white = System.Drawing.Color.FromArgb(226, 226, 226);
 
-            var readableBrush = new Color { R = white.R, G = white.G, B = white.B, A = white.A };
-            var reverseReadableBrush = new Color { R = black.R, G = black.G, B = black.B, A = black.A };
+            var readableColor = new Color { R = white.R, G = white.G, B = white.B, A = white.A };
+            var reverseReadableColor = new Color { R = black.R, G = black.G, B = black.B, A = black.A };
 
             // Light grey text is chosen up to a brightness of 130 and dark grey above it; mid grey
             // 128 gets the light text.
             var perceptiveValue = PerceivedBrightness(System.Drawing.Color.FromArgb(firstBrush.Color.R, firstBrush.Color.G, firstBrush.Color.B));
 
-            return perceptiveValue <= 130 ? new SolidColorBrush(readableBrush) : new SolidColorBrush(reverseReadableBrush);
+            return perceptiveValue <= 130 ? new SolidColorBrush(readableColor) : new SolidColorBrush(reverseReadableColor);
         }
 
         // http://www.w3.org/TR/AERT#color-contrast
