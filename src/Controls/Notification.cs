@@ -53,7 +53,7 @@ namespace UnifiedUI.Controls
         #region Constructor
         public Notification()
         {
-            Loaded += MessagePopup_Loaded;
+            Loaded += Notification_Loaded;
         }
         /// <summary>
         /// Copies only the display values. Command, CommandParameter and CommandTarget stay unset.
@@ -120,7 +120,7 @@ namespace UnifiedUI.Controls
         /// </summary>
         private const double animationDuration = 0.35;
 
-        private void MessagePopup_Loaded(object sender, RoutedEventArgs e)
+        private void Notification_Loaded(object sender, RoutedEventArgs e)
         {
             Opacity = 0;
             if (ImageMessage != null)
@@ -137,11 +137,11 @@ namespace UnifiedUI.Controls
         private void CloseButton_Click(object sender, RoutedEventArgs e)
         {
 
-            // Create an animation to collapse the height of the MessagePopup
+            // Create an animation to collapse the height of the notification
             DoubleAnimation heightAnimation = new DoubleAnimation(ActualHeight, 0, TimeSpan.FromSeconds(animationDuration));
             CubicEase easingFunction = new CubicEase() { EasingMode = EasingMode.EaseOut };
             heightAnimation.EasingFunction = easingFunction;
-            // Register an event handler to remove the MessagePopup from the panel after the animation completes
+            // Register an event handler to remove the notification from the panel after the animation completes
             heightAnimation.Completed += (s, _) =>
             {
                 // Removal waits for the collapse to finish, so neighbouring items slide up instead
